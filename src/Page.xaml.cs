@@ -218,7 +218,7 @@ namespace CowsNBulls
         {
             // The counter goes up before validation, so an invalid word still uses up one of the
             // eight chances.
-            NumOfChances = (short)(NumOfChances + 1);
+            NumOfChances++;
             GuessList.Visibility = Visibility.Visible;
             RectangleGradient.Visibility = Visibility.Visible;
 
@@ -320,7 +320,7 @@ namespace CowsNBulls
                     // counting D and R as cows.
                     WTG = string.Format("{0} {1}", WTG.Substring(0, i), WTG.Substring(i + 1));
                     WoTG = string.Format("{0} {1}", WoTG.Substring(0, i), WoTG.Substring(i + 1));
-                    BullCount = (short)(BullCount + 1);
+                    BullCount++;
                 }
             }
 
@@ -335,7 +335,7 @@ namespace CowsNBulls
                     {
                         if (WTG[j] != ' ' && WTG[j] == WoTG[i])
                         {
-                            CowCount = (short)(CowCount + 1);
+                            CowCount++;
                             // Once the guess letter is blanked, the inner loop finds no further
                             // match for it, so each guess letter yields at most one cow.
                             WoTG = string.Format("{0} {1}", WoTG.Substring(0, i), WoTG.Substring(i + 1));
