@@ -300,10 +300,10 @@ namespace CowsNBulls
         /// </summary>
         private void CalculateBullsAndCows(ref short BullCount, ref short CowCount)
         {
-            string WoTG = GuessBox.Text.ToLower();
-            string WTG = WordToGuess;
+            string Guess = GuessBox.Text.ToLower();
+            string Word = WordToGuess;
 
-            if (WoTG == WTG)
+            if (Guess == Word)
             {
                 BullCount = 4;
                 CowCount = 0;
@@ -313,13 +313,13 @@ namespace CowsNBulls
             //Calculate Bulls
             for (short i = 0; i < 4; i++)
             {
-                if (WoTG[i] == WTG[i])
+                if (Guess[i] == Word[i])
                 {
                     // Matched letters are overwritten with a space in both words so the cow pass
                     // cannot count them again, e.g. WORD vs DOOR blanks the shared O before
                     // counting D and R as cows.
-                    WTG = string.Format("{0} {1}", WTG.Substring(0, i), WTG.Substring(i + 1));
-                    WoTG = string.Format("{0} {1}", WoTG.Substring(0, i), WoTG.Substring(i + 1));
+                    Word = string.Format("{0} {1}", Word.Substring(0, i), Word.Substring(i + 1));
+                    Guess = string.Format("{0} {1}", Guess.Substring(0, i), Guess.Substring(i + 1));
                     BullCount++;
                 }
             }
@@ -329,17 +329,17 @@ namespace CowsNBulls
             {
                 // Spaces mark letters already used as bulls or cows; a guess typed with a space is
                 // also skipped here.
-                if (WoTG[i] != ' ')
+                if (Guess[i] != ' ')
                 {
                     for (short j = 0; j < 4; j++)
                     {
-                        if (WTG[j] != ' ' && WTG[j] == WoTG[i])
+                        if (Word[j] != ' ' && Word[j] == Guess[i])
                         {
                             CowCount++;
                             // Once the guess letter is blanked, the inner loop finds no further
                             // match for it, so each guess letter yields at most one cow.
-                            WoTG = string.Format("{0} {1}", WoTG.Substring(0, i), WoTG.Substring(i + 1));
-                            WTG = string.Format("{0} {1}", WTG.Substring(0, j), WTG.Substring(j + 1));
+                            Guess = string.Format("{0} {1}", Guess.Substring(0, i), Guess.Substring(i + 1));
+                            Word = string.Format("{0} {1}", Word.Substring(0, j), Word.Substring(j + 1));
                         }
                     }
                 }
