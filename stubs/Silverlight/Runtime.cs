@@ -30,8 +30,6 @@ namespace System.Windows
 
     public partial class Application
     {
-        public Application() { Current = this; }
-        public static Application Current { get; private set; }
         public UIElement RootVisual { get; set; }
         public event EventHandler<StartupEventArgs> Startup;
         public event EventHandler Exit;
